@@ -1,11 +1,7 @@
 using System;
 using System.Collections.Generic;
 using log4net;
-using Intel.Namespaces;
-using Intel.DAL.Common.Utils;
-using ConfigItemUI;
 using Intel.DAL.Common.BinaryUtilities;
-using Intel.DAL.Services.TargetTopology.ScanChain;
 
 namespace Intel.DAL.Services.TargetTopology
 {
@@ -1237,7 +1233,7 @@ namespace Intel.DAL.Services.TargetTopology
             List<IConfigItem> acis = new List<IConfigItem>();
             // Both JTAG chains share one settings list. The chain-specific hardware keys are
             // chosen in PendingHooksWrites.
-            if (this.m_interfaceType == DebugPortInterfaceType.Jtag || this.m_interfaceType == DebugPortInterfaceType.JtagChain1) {
+            if (this.m_interfaceType == DebugPortInterfaceType.JtagChain0 || this.m_interfaceType == DebugPortInterfaceType.JtagChain1) {
                 acis.Add(new ConfigItem(this, "JtagEnabled", null, "The master enable control for BOTH JTag chains.  False => Isolate the JTag pins on the Pod."));
                 acis.Add(new ConfigItem(this, "DisconnectJtagAtPowerLoss", null, "Disconnect the JTag interface from the target during target Powerloss."));
                 acis.Add(new ConfigItem(this, "DisconnectJtagAtSleepStall", null, "Disconnect the JTag interface from the target during target SleepStall (C10)."));
@@ -1337,7 +1333,7 @@ namespace Intel.DAL.Services.TargetTopology
             // settings use "CD".
             Dictionary<string, BitData> dict = new Dictionary<string, BitData>();
 
-            if (this.m_interfaceType == DebugPortInterfaceType.Jtag || this.m_interfaceType == DebugPortInterfaceType.JtagChain1) {
+            if (this.m_interfaceType == DebugPortInterfaceType.JtagChain0 || this.m_interfaceType == DebugPortInterfaceType.JtagChain1) {
 
                 dict["TapVoltageOvrdEnable"] = m_bTapVoltageOvrdEnable ? new BitData(1, 1) : new BitData(1, 0);
                 // The 8-bit voltage codes are sent in 16-bit fields.
@@ -1351,7 +1347,7 @@ namespace Intel.DAL.Services.TargetTopology
             }
             // This if starts a new chain. Jtag adds the chain 0 TCK keys and JtagChain1 adds the
             // chain 1 keys. Only other interface types reach the OBS, Pins and I2C branches.
-            if (this.m_interfaceType == DebugPortInterfaceType.Jtag) {
+            if (this.m_interfaceType == DebugPortInterfaceType.JtagChain0) {
                 dict["Tck0EdgeRate"] = new BitData(2, m_o1TclkEdgewRate);
                 dict["Tck0FreeRunning"] = m_bFreeRunningTclk ? new BitData(1, 1) : new BitData(1, 0);
             }

@@ -3,7 +3,6 @@ using System.Reflection;
 using System.Collections.Generic;
 using System.Text;
 using Intel.DAL.Common.BinaryUtilities;
-using Intel.DAL.Common.Utils;
 
 
 namespace Intel.DAL.Services.TargetTopology
@@ -264,7 +263,9 @@ namespace Intel.DAL.Services.TargetTopology
                 // Any conversion or setter failure is ignored, and the property keeps its previous
                 // value.
                 object objValue = _ConvertToPropertyType(strValue);
-                m_propertyInfo.SetValue(m_objRef, objValue, null);
+                // A text that does not convert gives null, which would set a plain value type to 0.
+                if (objValue != null || !m_propertyInfo.PropertyType.IsValueType || Nullable.GetUnderlyingType(m_propertyInfo.PropertyType) != null)
+                    m_propertyInfo.SetValue(m_objRef, objValue, null);
             }
             catch (System.Exception)
             {

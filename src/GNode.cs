@@ -4,8 +4,6 @@ using System.Text;
 using System.Linq;
 using Intel.Composite;
 using Intel.Composite.Interface;
-using Intel.DAL.Common.Utils;
-using Intel.DAL.ConfigItemUI;
 
 namespace Intel.DAL.Services.TargetTopology
 {

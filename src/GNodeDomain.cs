@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Intel.DAL.Common.Utils;
 
 namespace Intel.DAL.Services.TargetTopology
 {

@@ -1,13 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using Intel.MfgUtils;
-using Intel.DAL.Common.Utils;
 using log4net;
 using Intel.DAL.Common.BinaryUtilities;
 using Intel.DAL.MasterFrame;
 
-using ConfigItemUIAttribute = Intel.MfgUtils.ConfigItemUIAttribute;
 using Intel.Composite.Interface;
 
 namespace Intel.DAL.Services.TargetTopology

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Intel.Composite;
 using Intel.Composite.Interface;
-using Intel.DAL.Common.Utils;
 
 namespace Intel.DAL.Services.TargetTopology
 {

@@ -1,8 +1,6 @@
 using System;
 using Intel.Composite;
 using Intel.Composite.Interface;
-using Intel.DAL.Common.Utils;
-using Intel.DAL.ConfigItemUI;
 
 namespace Intel.DAL.Services.TargetTopology
 {

@@ -2,8 +2,6 @@ using System;
 using System.Text;
 using Intel.Composite;
 using Intel.Composite.Interface;
-using Intel.DAL.Common.Utils;
-using Intel.DAL.ConfigItemUI;
 
 namespace Intel.DAL.Services.TargetTopology
 {

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using Intel.Composite;
 using Intel.Composite.Interface;
-using Intel.DAL.Common.Utils;
-using Intel.DAL.ConfigItemUI;
 
 namespace Intel.DAL.Services.TargetTopology
 {

@@ -6,11 +6,9 @@ using System.Collections;
 using System.Diagnostics;
 
 using log4net;
-using Intel.DAL.Common.BaseException;
 using Intel.DAL.Common.BinaryUtilities;
 using Intel.Composite.Interface;
 using Intel.DAL.MasterFrame;
-using Intel.DAL.Common.Utils;
 
 namespace Intel.DAL.Services.TargetTopology
 {
