@@ -15,11 +15,7 @@ namespace Intel.DAL.Services.TargetTopology
         public HashSet<string> PModeEvents;
         public UInt32 PodId;
 
-        /// <summary>
-        /// This hides rather than overrides object.ToString, so a boxed or object-typed instance
-        /// falls back to the default text.
-        /// </summary>
-        public string ToString()
+        public override string ToString()
         {
             var builder = new StringBuilder();
 
