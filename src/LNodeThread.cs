@@ -111,12 +111,6 @@ namespace Intel.DAL.Services.TargetTopology
             List<LNodeThread> LNodeThreads = new List<LNodeThread>();
             // Needs an LNodeCore ancestor, and throws when there is none.
             LNodeThreads = this.FindAncestor<LNodeCore>().FindDescendants<LNodeThread>(enabledType);
-            // This thread is left out, so a core with one thread gives an empty list, whatever the
-            // summary says.
-            if (LNodeThreads.Contains(this))
-            {
-                LNodeThreads.Remove(this);
-            }
             return LNodeThreads;
         }
 
