@@ -1345,7 +1345,7 @@ namespace Intel.DAL.Services.TargetTopology
                 dict["TmsRateFast"] = new BitData(1, m_o1TmsRate);
                 dict["TdoSkew"] = new BitData(16, m_o1TdoDeskew);
             }
-            // This if starts a new chain. Jtag adds the chain 0 TCK keys and JtagChain1 adds the
+            // This if starts a new chain. JtagChain0 adds the chain 0 TCK keys and JtagChain1 adds the
             // chain 1 keys. Only other interface types reach the OBS, Pins and I2C branches.
             if (this.m_interfaceType == DebugPortInterfaceType.JtagChain0) {
                 dict["Tck0EdgeRate"] = new BitData(2, m_o1TclkEdgewRate);

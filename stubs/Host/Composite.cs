@@ -59,12 +59,13 @@ namespace Intel.Composite
             return e.ServiceType == serviceType && e.DiscriminatorType == discriminatorType && ReferenceEquals(e.Instance, instance);
         }
 
-        private bool _TryGet(Type serviceType, Type discriminatorType, object instance, out object service, out Exception failure)
+        // A lookup without its discriminator or instance has no key to match.
+        private bool _TryGet(Type serviceType, Type discriminatorType, object instance, bool hasKey, out object service, out Exception failure)
         {
             failure = null;
             lock (_entries)
             {
-                Entry found = _entries.Find(e => _Matches(e, serviceType, discriminatorType, instance));
+                Entry found = hasKey ? _entries.Find(e => _Matches(e, serviceType, discriminatorType, instance)) : null;
                 service = found == null ? null : found.Service;
                 return found != null;
             }
@@ -73,30 +74,18 @@ namespace Intel.Composite
         public bool TryGetServiceByDiscriminatorInstance(Type serviceType, Type discriminatorType, object instance,
             out object service, out Exception failure, params object[] args)
         {
-            if (instance == null)
-            {
-                service = null;
-                failure = null;
-                return false;
-            }
-            return _TryGet(serviceType, discriminatorType, instance, out service, out failure);
+            return _TryGet(serviceType, discriminatorType, instance, discriminatorType != null && instance != null, out service, out failure);
         }
 
         public bool TryGetServiceByDiscriminator(Type serviceType, Type discriminatorType,
             out object service, out Exception failure, params object[] args)
         {
-            if (discriminatorType == null)
-            {
-                service = null;
-                failure = null;
-                return false;
-            }
-            return _TryGet(serviceType, discriminatorType, null, out service, out failure);
+            return _TryGet(serviceType, discriminatorType, null, discriminatorType != null, out service, out failure);
         }
 
         public bool TryGetService(Type serviceType, out object service, out Exception failure, params object[] args)
         {
-            return _TryGet(serviceType, null, null, out service, out failure);
+            return _TryGet(serviceType, null, null, true, out service, out failure);
         }
 
         public TService GetServiceByDiscriminatorInstance<TService, TDiscriminator>(object instance, params object[] args)
