@@ -266,11 +266,11 @@ namespace Intel.DAL.Services.TargetTopology
             // Reads the 8-bit code as a percentage of full scale. The default 0xA0 reads about
             // 62.7 %.
             get { return 100.0 * ((double)m_o1TdoRefVoltage / 0xFF); }
-            // Unlike the other percentage setters, this one neither clamps nor rounds: 50 % gives
-            // 127.5, stored as 127. Input must stay within 0 to 100 for the byte cast.
+            // Like the other percentage setters, this clamps to 0..100 % and rounds: 50 % gives
+            // 127.5, stored as 128.
             set {
                 m_o4LastInitUpdate++;
-                m_o1TdoRefVoltage = (byte)(0xFF * (value / 100.0));
+                m_o1TdoRefVoltage = (byte)(value > 100.0 ? 0xFF : value < 0.0 ? 0.0 : (value / 100.0) * 0xFF + 0.5);
             }
         }
 

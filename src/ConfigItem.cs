@@ -32,8 +32,9 @@ namespace Intel.DAL.Services.TargetTopology
             {
                 if (m_propertyInfo.PropertyType == typeof(double))
                 {
-                    double fStart = (double)_ConvertToPropertyType(strStart);
-                    double fEnd = (double)_ConvertToPropertyType(strEnd);
+                    // Text that does not convert offers no values.
+                    if (!(_ConvertToPropertyType(strStart) is double fStart) || !(_ConvertToPropertyType(strEnd) is double fEnd))
+                        return null;
                     // Spreads iCount values over the range with both ends included. Start 0, end
                     // 10 and count 5 give a step of 2.5, so the values are 0, 2.5, 5, 7.5 and 10.
                     double fStep = (fEnd - fStart) / (iCount - 1);
@@ -49,8 +50,10 @@ namespace Intel.DAL.Services.TargetTopology
                 {
                     // The step is kept as a double and each value is rounded. 0 to 10 with count 4
                     // gives 0, 3.33, 6.67 and 10, shown as 0, 3, 7 and 10.
-                    double fStart = (int)_ConvertToPropertyType(strStart);
-                    double fEnd = (int)_ConvertToPropertyType(strEnd);
+                    if (!(_ConvertToPropertyType(strStart) is int nStart) || !(_ConvertToPropertyType(strEnd) is int nEnd))
+                        return null;
+                    double fStart = nStart;
+                    double fEnd = nEnd;
                     double fStep = (fEnd - fStart) / (iCount - 1);
                     aValues = new string[iCount];
                     double fValue = fStart;
@@ -77,6 +80,8 @@ namespace Intel.DAL.Services.TargetTopology
             else if (m_propertyInfo.PropertyType == typeof(double))
             {
                 double value = (double)objValue;
+                // Shown in the invariant culture, which is the one _ConvertToPropertyType parses.
+                System.Globalization.CultureInfo invariant = System.Globalization.CultureInfo.InvariantCulture;
                 string format = null;
                 format = m_configItemUI.DisplayAs == EValuePresentation.eDoubleSig3 ? "g3" : format;
                 format = m_configItemUI.DisplayAs == EValuePresentation.eDoubleSig6 ? "g6" : format;
@@ -84,13 +89,13 @@ namespace Intel.DAL.Services.TargetTopology
                 // 0.05 gives "50m". A null format means the general format, which is used when
                 // DisplayAs is neither significant-digit option.
                 strResult = value == 0 ? value.ToString() :
-                    (Math.Abs(value) >= 1.0e9) ? ((value / 1e9).ToString(format) + "G") :
-                    (Math.Abs(value) >= 1.0e6) ? ((value / 1e6).ToString(format) + "M") :
-                    (Math.Abs(value) >= 1.0e3) ? ((value / 1e3).ToString(format) + "k") :
-                    (Math.Abs(value) >= 1.0e-1) ? ((value).ToString(format)) :
-                    (Math.Abs(value) >= 1.0e-3) ? ((value / 1e-3).ToString(format) + "m") :
-                    (Math.Abs(value) >= 1.0e-6) ? ((value / 1e-6).ToString(format) + "u") :
-                    ((value / 1.0e-9).ToString(format) + "n");
+                    (Math.Abs(value) >= 1.0e9) ? ((value / 1e9).ToString(format, invariant) + "G") :
+                    (Math.Abs(value) >= 1.0e6) ? ((value / 1e6).ToString(format, invariant) + "M") :
+                    (Math.Abs(value) >= 1.0e3) ? ((value / 1e3).ToString(format, invariant) + "k") :
+                    (Math.Abs(value) >= 1.0e-1) ? ((value).ToString(format, invariant)) :
+                    (Math.Abs(value) >= 1.0e-3) ? ((value / 1e-3).ToString(format, invariant) + "m") :
+                    (Math.Abs(value) >= 1.0e-6) ? ((value / 1e-6).ToString(format, invariant) + "u") :
+                    ((value / 1.0e-9).ToString(format, invariant) + "n");
                 strResult = strResult + Unit;
             }
             else if ((m_propertyInfo.PropertyType == typeof(System.Nullable<UInt32>)) || (m_propertyInfo.PropertyType == typeof(UInt32)))
@@ -122,13 +127,13 @@ namespace Intel.DAL.Services.TargetTopology
 
         /// <summary>
         /// Previews how a text would be shown by writing it to the property, reading it back and
-        /// then writing the old text again. Because FromString swallows errors, text that cannot be
+        /// then writing the old value again. Because FromString swallows errors, text that cannot be
         /// converted leaves the property unchanged, and the current value comes back.
         /// </summary>
         public string FindValue (string strValue)
         {
             // save original value
-            string strOrg = ToString();
+            object objOrg = m_propertyInfo.GetValue(m_objRef, null);
 
             // set new value
             FromString(strValue);
@@ -136,8 +141,14 @@ namespace Intel.DAL.Services.TargetTopology
             // retreive value
             string strResult = ToString();
 
-            // restore original value
-            FromString(strOrg);
+            // restore original value; as in FromString, a setter that fails is ignored
+            try
+            {
+                m_propertyInfo.SetValue(m_objRef, objOrg, null);
+            }
+            catch (System.Exception)
+            {
+            }
 
             return strResult;
         }
@@ -159,6 +170,9 @@ namespace Intel.DAL.Services.TargetTopology
             else if (m_propertyInfo.PropertyType == typeof(int))
             {
                 int nResult;
+                // A unit at the end, as FindValues adds it, is dropped.
+                if ((Unit != null) && (Unit.Length > 0) && strValue.EndsWith(Unit))
+                    strValue = strValue.Substring(0, strValue.Length - Unit.Length);
                 if (int.TryParse(strValue, out nResult))
                     objResult = nResult;
             }

@@ -233,6 +233,11 @@ namespace Intel.DAL.Services.TargetTopology
             {
                 throw new ApplicationException("Cannot replace a Node with another Node that is not the same type!!");
             }
+            // A node without a parent, such as a root, has no place to be replaced in.
+            if (this.Parent == null)
+            {
+                throw new ApplicationException("Cannot replace a Node that has no parent!!");
+            }
 
             LNode newRealNode = newNode as LNode;
 

@@ -62,9 +62,8 @@ namespace Intel.DAL.Services.TargetTopology
         /// <returns>List of LNodeUncores</returns>
         public override List<LNodeUncore> FindRelatedLNodeUncores(EEnabledType enabledType)
         {
-            // Unlike the thread lookup, this assumes an LNodePkg ancestor exists and throws when
-            // it does not.
-            return this.FindAncestor<LNodePkg>().FindRelatedLNodeUncores(enabledType);
+            // Like the thread lookup, this returns an empty list without an LNodePkg ancestor.
+            return this.FindAncestor<LNodePkg>()?.FindRelatedLNodeUncores(enabledType) ?? new List<LNodeUncore>();
         }
 
         /// <summary>
@@ -73,8 +72,8 @@ namespace Intel.DAL.Services.TargetTopology
         /// <returns>List of LNodeCores</returns>
         public override List<LNodeCore> FindRelatedLNodeCores(EEnabledType enabledType)
         {
-            // Also assumes an LNodePkg ancestor, the same as the uncore lookup.
-            return this.FindAncestor<LNodePkg>().FindRelatedLNodeCores(enabledType);
+            // Also empty without an LNodePkg ancestor, the same as the uncore lookup.
+            return this.FindAncestor<LNodePkg>()?.FindRelatedLNodeCores(enabledType) ?? new List<LNodeCore>();
         }
 
         #endregion Public Methods

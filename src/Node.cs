@@ -1002,6 +1002,9 @@ namespace Intel.DAL.Services.TargetTopology
                             break;
                         }   
                     }
+                    // A broker error without an inner exception is passed up as it is.
+                    if( firstError == null && serviceBrokerErrorList.Count > 0 )
+                        firstError = serviceBrokerErrorList[0];
                     throw new Composite.Interface.ServiceRegistryException("Unable to obtain the requested service.", serviceType, firstError);
                 }
                 return service;
@@ -1140,6 +1143,11 @@ namespace Intel.DAL.Services.TargetTopology
             if (this.GetType() != newNode.GetType())
             {
                 throw new ApplicationException("Cannot replace a Node with another Node that is not the same type!!");
+            }
+            // A node without a parent, such as a root, has no place to be replaced in.
+            if (this.Parent == null)
+            {
+                throw new ApplicationException("Cannot replace a Node that has no parent!!");
             }
 
             Node origNodeParent = Parent;

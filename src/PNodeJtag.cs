@@ -82,15 +82,15 @@ namespace Intel.DAL.Services.TargetTopology
             get
             {
                 // This walks backwards to find the last serialized tap and returns its current
-                // position. Every child is cast to PNodeTap, so a non-tap child throws
+                // position plus one. Every child is cast to PNodeTap, so a non-tap child throws
                 // InvalidCastException. For taps [on, off, on], the last one is at current
-                // position 1.
+                // position 1, so the length is 2.
                 for (int i = Children.Length - 1; i >= 0; --i)
                 {
                     if (((PNodeTap)Children[i]).IsSerialized)
                     {
-                        // TapPosition and array position are already 0-based
-                        return ((PNodeTap)Children[i]).TapPositionCurrent;
+                        // TapPositionCurrent is 0-based, so the length is one more
+                        return ((PNodeTap)Children[i]).TapPositionCurrent + 1;
                     }
                 }
                 // With no children, or with no serialized tap, the chain length is reported as 0.

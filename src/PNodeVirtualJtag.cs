@@ -125,13 +125,13 @@ namespace Intel.DAL.Services.TargetTopology
             get
             {
                 // This has the same rule as PNodeJtag: the current position of the last serialized
-                // tap is returned, 0 if there is none, and every child must be a PNodeTap.
+                // tap plus one is returned, 0 if there is none, and every child must be a PNodeTap.
                 for (int i = Children.Length - 1; i >= 0; --i)
                 {
                     if (((PNodeTap)Children[i]).IsSerialized)
                     {
-                        // TapPosition and array position are already 0-based
-                        return ((PNodeTap)Children[i]).TapPositionCurrent;
+                        // TapPositionCurrent is 0-based, so the length is one more
+                        return ((PNodeTap)Children[i]).TapPositionCurrent + 1;
                     }
                 }
                 return 0;

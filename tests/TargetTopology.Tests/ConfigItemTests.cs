@@ -9,6 +9,12 @@ namespace TargetTopology.Tests
     // Job 6: config items over [ConfigItemUI] properties.
     public class ConfigItemTests
     {
+        private class Knob
+        {
+            [ConfigItemUI(EValuePresentation.eDoubleSig3)]
+            public double Level { get; set; }
+        }
+
         private static IConfigItem Setting(CScanHwRdpi rdpi, string name)
         {
             return Array.Find(rdpi.GetNewSettings(), item => item.Identifier == name);
@@ -41,6 +47,25 @@ namespace TargetTopology.Tests
             Assert.Equal("2.5MHz", rate.ToString());
         }
 
+        [Fact]
+        public void DoubleTextReadsBackUnderACommaCulture()
+        {
+            var culture = System.Globalization.CultureInfo.CurrentCulture;
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                var rdpi = new CScanHwRdpi(DebugPortInterfaceType.JtagChain0);
+                IConfigItem rate = Setting(rdpi, "TclkRate");
+                rate.FromString("2.5M");
+
+                Assert.Equal("2.5MHz", rate.ToString());
+            }
+            finally
+            {
+                System.Globalization.CultureInfo.CurrentCulture = culture;
+            }
+        }
+
         [Theory]
         [InlineData("TclkRate", "fast")]
         [InlineData("TdoDeskew", "seven")]
@@ -68,6 +93,10 @@ namespace TargetTopology.Tests
 
             Assert.Equal("-1", deskew.FindValue("-5"));
             Assert.Equal(0, rdpi.TdoDeskew);
+
+            var knob = new Knob { Level = 1.23456 };
+            Assert.Equal("2", new ConfigItem(knob, "Level", null, "level").FindValue("2"));
+            Assert.Equal(1.23456, knob.Level);
         }
 
         [Fact]
@@ -130,6 +159,14 @@ namespace TargetTopology.Tests
             Assert.Equal(new[] { "0", "3", "7", "10" }, Setting(rdpi, "TdoDeskew").FindValues("0", "10", 4));
             Assert.Null(Setting(rdpi, "SyncTclk").FindValues("0", "1", 2));
             Assert.Null(Setting(rdpi, "TdoDeskew").FindValues("0", "10", 1));
+            Assert.Null(Setting(rdpi, "TclkDutyCycle").FindValues("low", "10", 5));
+            Assert.Null(Setting(rdpi, "TdoDeskew").FindValues("0", "ten", 4));
+
+            var skew = new ConfigItem(rdpi, "TdoDeskew", "ns", "skew");
+            string[] values = skew.FindValues("0ns", "10ns", 4);
+            Assert.Equal(new[] { "0ns", "3ns", "7ns", "10ns" }, values);
+            skew.FromString(values[2]);
+            Assert.Equal(7, rdpi.TdoDeskew);
         }
 
         [Fact]

@@ -94,7 +94,7 @@ namespace TargetTopology.Tests
             Assert.Equal(0xFFu, obs.PendingHooksWrites()["ObsCdRefVoltage"].ToUInt32());
 
             var jtag = new CScanHwRdpi(DebugPortInterfaceType.JtagChain0) { TdoRefVoltage = 50, TapVoltageOvrd = 1.65 };
-            Assert.Equal(127u, jtag.PendingHooksWrites()["TdoRefVoltage"].ToUInt32());
+            Assert.Equal(128u, jtag.PendingHooksWrites()["TdoRefVoltage"].ToUInt32());
             Assert.Equal(127u, jtag.PendingHooksWrites()["TapVoltageOvrd"].ToUInt32());
         }
 

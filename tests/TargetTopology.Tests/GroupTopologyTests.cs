@@ -109,6 +109,8 @@ namespace TargetTopology.Tests
             Assert.Equal("Big", replacement.Name);
             Assert.Equal(new LNode[] { _core0 }, replacement.LNodes);
             Assert.Empty(_big.LNodes);
+            Assert.Throws<ApplicationException>(() => _root.ReplaceSelf(new GNodeRoot()));
+            Assert.Equal(new Node[] { _domain }, _root.Children);
 
             _runControl.Discard(false);
             Assert.Empty(_small.LNodes);

@@ -82,7 +82,8 @@ namespace TargetTopology.Tests
             Assert.Equal(new[] { _core }, _chipset.FindRelatedLNodeCores(EEnabledType.ALL_NODES));
             var loose = new LNodeChipset();
             Assert.Empty(loose.FindRelatedLNodeThreads(EEnabledType.ALL_NODES));
-            Assert.Throws<NullReferenceException>(() => loose.FindRelatedLNodeCores(EEnabledType.ALL_NODES));
+            Assert.Empty(loose.FindRelatedLNodeCores(EEnabledType.ALL_NODES));
+            Assert.Empty(loose.FindRelatedLNodeUncores(EEnabledType.ALL_NODES));
         }
 
         [Fact]
@@ -135,6 +136,8 @@ namespace TargetTopology.Tests
             Assert.Null(_core.Jtag);
             Assert.False(_core.Valid);
             Assert.Throws<ApplicationException>(() => _uncore.ReplaceSelf(newCore));
+            Assert.Throws<ApplicationException>(() => _root.ReplaceSelf(new LNodeRoot()));
+            Assert.Equal(new Node[] { _domain }, _root.Children);
         }
     }
 }

@@ -67,7 +67,10 @@ namespace TargetTopology.Tests
         public void CurrentChainLengthFollowsTheLastSerializedTap()
         {
             _taps[1].IsSerialized = false;
-            Assert.Equal(1u, _jtag.CurrentChainLength);
+            Assert.Equal(2u, _jtag.CurrentChainLength);
+            var virtualJtag = new PNodeVirtualJtag();
+            virtualJtag.AddChild(new PNodeTap());
+            Assert.Equal(1u, virtualJtag.CurrentChainLength);
 
             foreach (PNodeTap tap in _taps)
             {
@@ -179,6 +182,7 @@ namespace TargetTopology.Tests
             Assert.Equal(new Node[] { _taps[1], _taps[1] }, accessor.Invalidated);
             Assert.False(_taps[1].Valid);
             Assert.Throws<ApplicationException>(() => _taps[0].ReplaceSelf(new PNodeTapSelect()));
+            Assert.Throws<ApplicationException>(() => slave.ReplaceSelf(new PNodeTap()));
         }
 
         [Fact]
@@ -199,6 +203,8 @@ namespace TargetTopology.Tests
             Assert.False(stale.Valid);
             Assert.Equal("PNodeJtag: Chain=1, DebugPort=7", newJtag.LoggerID);
             Assert.Contains("    OBS (BankAB)" + Environment.NewLine + "    Pins", _root.__repr__());
+            Assert.Throws<ApplicationException>(() => _root.ReplaceSelf(new PNodeRoot()));
+            Assert.Equal(new Node[] { _port }, _root.Children);
         }
 
         [Fact]
