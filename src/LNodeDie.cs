@@ -51,7 +51,7 @@ namespace Intel.DAL.Services.TargetTopology
                     LNodeCore childCore = (LNodeCore)child;
                     if (childCore.CoreID == index)
                     {
-                        return (LNodeCore)childCore;
+                        return childCore;
                     }
                 }
             }

@@ -1366,7 +1366,7 @@ namespace Intel.DAL.Services.TargetTopology
             {
                 // With onlyNode set, only a reference to this exact instance counts. Otherwise any
                 // reference into this node's subtree also counts.
-                if ((object)tryThisReference == this)
+                if (tryThisReference == this)
                 {
                     // if the jtag and the node type are the same object, then it's the same node.
                     bRetVal = true;
@@ -1394,7 +1394,7 @@ namespace Intel.DAL.Services.TargetTopology
             tryThisReference = logicalNode.I2c;
             if (tryThisReference != null)
             {
-                if ((object)tryThisReference == this)
+                if (tryThisReference == this)
                 {
                     // if the i2c and the node type are the same object, then it's the same node.
                     bRetVal = true;
@@ -1422,7 +1422,7 @@ namespace Intel.DAL.Services.TargetTopology
             tryThisReference = logicalNode.Obs;
             if (tryThisReference != null)
             {
-                if ((object)tryThisReference == this)
+                if (tryThisReference == this)
                 {
                     // if the obs and the node type are the same object, then it's the same node.
                     bRetVal = true;
@@ -1450,7 +1450,7 @@ namespace Intel.DAL.Services.TargetTopology
             tryThisReference = logicalNode.Pins;
             if (tryThisReference != null)
             {
-                if ((object)tryThisReference == this)
+                if (tryThisReference == this)
                 {
                     // if the pins and the node type are the same object, then it's the same node.
                     bRetVal = true;
