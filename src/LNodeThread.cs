@@ -107,11 +107,8 @@ namespace Intel.DAL.Services.TargetTopology
         /// <returns>List of LNodeThreads</returns>
         public override List<LNodeThread> FindRelatedLNodeThreads(EEnabledType enabledType)
         {
-            // The list is thrown away right away by the assignment that follows.
-            List<LNodeThread> LNodeThreads = new List<LNodeThread>();
             // Needs an LNodeCore ancestor, and throws when there is none.
-            LNodeThreads = this.FindAncestor<LNodeCore>().FindDescendants<LNodeThread>(enabledType);
-            return LNodeThreads;
+            return this.FindAncestor<LNodeCore>().FindDescendants<LNodeThread>(enabledType);
         }
 
         /// <summary>
