@@ -1301,7 +1301,7 @@ namespace Intel.DAL.Services.TargetTopology
         //   derived class members without explicit casts, and without declaring them "new" 
         //   which is not really desirable IMO.
 
-        internal new void AddChild(PNode childNodeToBeAdded)
+        internal void AddChild(PNode childNodeToBeAdded)
         {
             base.AddChild(childNodeToBeAdded);
         }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Xml;
 
-using System.Collections.Generic;
 using Intel.DAL.Common.BinaryUtilities;
 
 namespace Intel.DAL.Services.TargetTopology
