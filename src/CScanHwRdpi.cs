@@ -1396,15 +1396,15 @@ namespace Intel.DAL.Services.TargetTopology
                 // Only the skew keys for the current group count are sent. A skew that was never
                 // set sends 0.
                 if (this.m_NumberObsGroups == 4) {
-                    dict["ObsSkewBankA"] = new BitData(16, (uint)(m_ObsSkewBankA ?? 0));
-                    dict["ObsSkewBankB"] = new BitData(16, (uint)(m_ObsSkewBankB ?? 0));
-                    dict["ObsSkewBankC"] = new BitData(16, (uint)(m_ObsSkewBankC ?? 0));
-                    dict["ObsSkewBankD"] = new BitData(16, (uint)(m_ObsSkewBankD ?? 0));
+                    dict["ObsSkewBankA"] = new BitData(16, m_ObsSkewBankA ?? 0);
+                    dict["ObsSkewBankB"] = new BitData(16, m_ObsSkewBankB ?? 0);
+                    dict["ObsSkewBankC"] = new BitData(16, m_ObsSkewBankC ?? 0);
+                    dict["ObsSkewBankD"] = new BitData(16, m_ObsSkewBankD ?? 0);
                 } else if (this.m_NumberObsGroups == 2) {
-                    dict["ObsSkewBankAB"] = new BitData(16, (uint)(m_ObsSkewBankAB ?? 0));
-                    dict["ObsSkewBankCD"] = new BitData(16, (uint)(m_ObsSkewBankCD ?? 0));
+                    dict["ObsSkewBankAB"] = new BitData(16, m_ObsSkewBankAB ?? 0);
+                    dict["ObsSkewBankCD"] = new BitData(16, m_ObsSkewBankCD ?? 0);
                 } else if (this.m_NumberObsGroups == 1) {
-                    dict["ObsSkewBankABCD"] = new BitData(16, (uint)(m_ObsSkewBankABCD ?? 0));
+                    dict["ObsSkewBankABCD"] = new BitData(16, m_ObsSkewBankABCD ?? 0);
                 }
 
                 // TAPPowerGood adds no PRDY_AS_TAPREADY key, so no write is queued for it. None
