@@ -33,18 +33,18 @@ namespace Intel.DAL.Services.TargetTopology
             // The type name with its "LNode" prefix cut off, e.g. LNodeCore gives "Core", then the
             // name if set: Core ('c0'). A type name shorter than the prefix would make Substring
             // throw.
-            StringBuilder h = new StringBuilder();
+            StringBuilder sb = new StringBuilder();
 
             //Append a shortened name for the type
-            h.Append(this.GetType().Name.Substring("LNode".Length));
+            sb.Append(this.GetType().Name.Substring("LNode".Length));
 
             //Add the node's name
             if(( Name != null ) && ( Name != "" ))
             {
-                h.AppendFormat(" ('{0}')", Name);
+                sb.AppendFormat(" ('{0}')", Name);
             }
 
-            return h;
+            return sb;
         }
 
         [ConfigItemUI]
@@ -253,23 +253,23 @@ namespace Intel.DAL.Services.TargetTopology
             }
 
             //Replace this node with the new node
-            List<Node> l = new List<Node>(parent.Children);
+            List<Node> siblings = new List<Node>(parent.Children);
 
-            foreach (Node node in l)
+            foreach (Node node in siblings)
             {
                 parent.RemoveChild(node);
             }
 
             // Taken from the snapshot, since the parent's own list was just emptied. If this node
             // is not among the parent's children, IndexOf returns -1 and the assignment throws.
-            int i4 = l.IndexOf(this);
+            int i4Index = siblings.IndexOf(this);
 
             // Swapping in the snapshot and re-adding every sibling keeps the new node at the old
             // position, so sibling order is preserved.
-            l[i4] = newNode;
+            siblings[i4Index] = newNode;
 
             //Add all the children back in the same spot
-            foreach (Node node in l)
+            foreach (Node node in siblings)
             {
                 parent.AddChild(node);
             }
