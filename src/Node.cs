@@ -1497,9 +1497,7 @@ namespace Intel.DAL.Services.TargetTopology
         protected override StringBuilder _UniqueDebugText() 
         { 
             StringBuilder sb = new StringBuilder();
-            // The format string has no placeholder, so HardwareID is not used here. It appears
-            // later in the serial field.
-            sb.AppendFormat("Debug Port(", HardwareID);
+            sb.Append("Debug Port(");
             if ((HardwareType != "Deprecated") && (HardwareType != "") && (HardwareType != null))
             {
                 sb.AppendFormat("{0}-{1}", HardwareType, LinkType);
